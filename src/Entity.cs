@@ -58,8 +58,8 @@ public abstract class Entity : MonoBehaviour
             // Fraction of the journey done; it passes 1 on the last frame before the animation is
             // cleared.
             float current = (Time.time - lerpInfo.startTime) / lerpInfo.journeyTime;
-            // Slerp interpolates along an arc around the origin instead of a straight line.
-            transform.position = Vector3.Slerp(lerpInfo.start, lerpInfo.end, current);
+            // Moves along the straight line between the two cells.
+            transform.position = Vector3.Lerp(lerpInfo.start, lerpInfo.end, current);
 
             if (walkAnimator != null)
             {

@@ -39,7 +39,7 @@ public class GTimer : MonoBehaviour
             // remains; hurry is never reset.
             if (!hurry && remainingTime < hurryTime) {
                 hurry = true;
-                soundManager.TransitionMusic(Transitions.hurryUp);
+                soundManager.TransitionMusic(SoundManager.Transitions.hurryUp);
             }
         }
 

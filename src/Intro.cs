@@ -24,7 +24,7 @@ public class Intro : MonoBehaviour
             titlePic.gameObject.SetActive(false);
             charPic.gameObject.SetActive(true);
 
-            FindObjectOfType<SoundManager>().TransitionMusic(Transitions.startGame);
+            FindObjectOfType<SoundManager>().TransitionMusic(SoundManager.Transitions.startGame);
         }
     }
 }

@@ -60,7 +60,7 @@ public class PathFinder
             openSet.RemoveAt(0);
             closedSet.Add(current);
 
-            HashSet<Vector2Int> neighboors = map.GetTraversableNeighboors(current.position, ignoreEntities);
+            Vector2Int[] neighboors = map.GetTraversableNeighboors(current.position, ignoreEntities);
             foreach (Vector2Int neigboor in neighboors)
             {
                 Node neighboorNode;

@@ -89,7 +89,7 @@ public class Player : Entity
             {
                 ItemModel toAdd = itemInfront.Buy();
                 GlobalContainer.INSTANCE.Cart.AddItems(toAdd);
-                soundManager.PlaySound(Sounds.buyItem);
+                soundManager.PlaySound(SoundManager.Sounds.buyItem);
             }
 
         }
