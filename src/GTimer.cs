@@ -29,11 +29,10 @@ public class GTimer : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Once remainingTime reaches zero it stops decreasing, but may end slightly below zero
-        // from the last frame's deltaTime.
+        // Once remainingTime reaches zero it stops decreasing; the last frame stops it at zero.
         if (!paused && !Elapsed())
         {
-            remainingTime -= Time.deltaTime;
+            remainingTime = Mathf.Max(0, remainingTime - Time.deltaTime);
 
             // The hurry-up music switch fires once per timer, when less than hurryTime (60 s)
             // remains; hurry is never reset.

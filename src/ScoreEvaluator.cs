@@ -32,9 +32,8 @@ public class ScoreEvaluator : MonoBehaviour
         int charDiffStorageCapacity = scores.storageCapacity - character.storageCapacity;
         int charDiffHiTech = scores.hiTech - character.hiTech;
 
-        // Integer division if budget and totalCost are ints: budget 100 and cost 50 gives 0, not
-        // 0.5, and a zero budget throws.
-        float budgetAdjustment = (character.budget -scores.totalCost) / character.budget;
+        // The share of the budget left, as a float: budget 100 and cost 50 give 0.5.
+        float budgetAdjustment = (float)(character.budget -scores.totalCost) / character.budget;
         // count number of favorite items 
         int fav = 0;
         foreach(string s in character.bonusItems){
@@ -42,7 +41,7 @@ public class ScoreEvaluator : MonoBehaviour
                 fav++; 
         }
 
-        // Example: gaps 1,2,0,0,1 give 6/5 = 1.2; with adjustment 0 the score stays 1.2.
+        // Example: gaps 1,2,0,0,1 give 6/5 = 1.2; with half the budget left (0.5) it becomes 1.08.
         float finalScore = (Mathf.Pow(charDiffUtility, 2) + Mathf.Pow(charDiffCoziness, 2) + Mathf.Pow(charDiffLuxury, 2) + Mathf.Pow(charDiffStorageCapacity, 2) + Mathf.Pow(charDiffHiTech, 2))/5 * (1f - (.2f * budgetAdjustment)) ;
         // Each favourite item found cuts the score by 5%, e.g. two favourites multiply it by
         // 0.9025.

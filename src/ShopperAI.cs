@@ -219,10 +219,9 @@ public class ShopperAI : Entity
                 ItemComparer comparer = new ItemComparer(shopper.position);
                 System.Array.Sort(sortedItems, comparer);
 
-                // Because of operator precedence this is Length minus targetPreference. For 10
-                // items at 0.5 it rounds to 10 (9.5 to even), so the pick comes from indexes 0 to
-                // 9.
-                int upperLimit = Mathf.RoundToInt(sortedItems.Length - 1f * shopper.settings.targetPreference);
+                // The preference scales the last index: for 10 items at 0.5 it rounds to 4 (4.5 to
+                // even), so the pick comes from indexes 0 to 3; at 0 the nearest item is taken.
+                int upperLimit = Mathf.RoundToInt((sortedItems.Length - 1f) * shopper.settings.targetPreference);
                 if (shopper.settings.targetPreference <= 0.5f)
                 {
                     targetItem = sortedItems[Random.Range(0, upperLimit)];

@@ -197,9 +197,8 @@ public class SoundManager : MonoBehaviour
                 PlaySound(Sounds.enterShop, delay: validate.length, source: source);
                 PlaySound(Sounds.validate);
                 StopSound(Sounds.characterIntro);
-                // Shopping music starts after the enter-shop effect, measured from now rather than
-                // after validate, so it overlaps the tail of that chain.
-                PlaySound(Sounds.normalShopping, delay: enterShop.length);
+                // Shopping music starts once validate and then the enter-shop effect have played.
+                PlaySound(Sounds.normalShopping, delay: validate.length + enterShop.length);
                 break;
             case Transitions.hurryUp:
                 PlaySound(Sounds.speedUp);
