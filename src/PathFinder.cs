@@ -60,9 +60,16 @@ public class PathFinder
             openSet.RemoveAt(0);
             closedSet.Add(current);
 
-            Vector2Int[] neighboors = map.GetTraversableNeighboors(current.position, ignoreEntities);
+            Vector2Int[] neighboors = map.GetTraversableNeighboors(current.position, true);
             foreach (Vector2Int neigboor in neighboors)
             {
+                // Other entities block unless ignored; the goal's own entity, such as the item a
+                // shopper walks up to, does not.
+                if (!ignoreEntities && !neigboor.Equals(goal) && map.GetEntity(neigboor) != null)
+                {
+                    continue;
+                }
+
                 Node neighboorNode;
                 if (!knownNodes.TryGetValue(neigboor, out neighboorNode))
                 {
