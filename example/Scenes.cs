@@ -94,12 +94,12 @@ public static class Scenes
         Map map = Make<Map>("Map");
         map.mapPath = "Assets/Data/map.txt";
         MapRenderer mapRenderer = map.gameObject.AddComponent<MapRenderer>();
-        mapRenderer.floorTiles = new[] { Tile("Floor") };
-        mapRenderer.pathTiles = new[] { Tile("Path") };
-        mapRenderer.inventoryTiles = new[] { Tile("Shelf") };
-        mapRenderer.entryTiles = new[] { Tile("Entrance") };
-        mapRenderer.exitTiles = new[] { Tile("Exit") };
-        mapRenderer.wallTile = Tile("Wall");
+        mapRenderer.floorTiles = new[] { Template("Floor") };
+        mapRenderer.pathTiles = new[] { Template("Path") };
+        mapRenderer.inventoryTiles = new[] { Template("Shelf") };
+        mapRenderer.entryTiles = new[] { Template("Entrance") };
+        mapRenderer.exitTiles = new[] { Template("Exit") };
+        mapRenderer.wallTile = Template("Wall");
         mapRenderer.wallTileSprites = new Sprite[16];
         for (int i = 0; i < 16; i++)
         {
@@ -144,17 +144,13 @@ public static class Scenes
 
         CharacterList characterList = Make<CharacterList>("CharacterList");
         characterList.path = "Assets/Data/characters.csv";
-        GameObject character = Make("Character");
-        character.AddComponent<Character>();
-        character.AddComponent<SpriteRenderer>();
-        characterList.characterTemplate = Frames.Prefab(character);
+        characterList.characterTemplate = Template("Character");
+        characterList.characterTemplate.AddComponent<Character>();
 
         ItemList itemList = Make<ItemList>("ItemList");
         itemList.path = "Assets/Data/items.csv";
-        GameObject item = Make("Item");
-        item.AddComponent<Item>();
-        item.AddComponent<SpriteRenderer>();
-        itemList.itemTemplate = Frames.Prefab(item);
+        itemList.itemTemplate = Template("Item");
+        itemList.itemTemplate.AddComponent<Item>();
 
         AIWrangler aiWrangler = Make<AIWrangler>("AIWrangler");
         aiWrangler.desiredShopperCount = 3;
@@ -165,22 +161,24 @@ public static class Scenes
         gameManager.roundTime = 120;
     }
 
-    private static GameObject Tile(string name)
+    /// <summary>
+    /// A template with a SpriteRenderer, kept outside the scene as Unity keeps prefabs.
+    /// </summary>
+    private static GameObject Template(string name)
     {
-        GameObject tile = Make(name);
-        tile.AddComponent<SpriteRenderer>();
-        return Frames.Prefab(tile);
+        GameObject template = Make(name);
+        template.AddComponent<SpriteRenderer>();
+        return Frames.Prefab(template);
     }
 
     private static GameObject Shopper(string name, float targetPreference)
     {
-        GameObject shopper = Make(name);
+        GameObject shopper = Template(name);
         ShopperAI ai = shopper.AddComponent<ShopperAI>();
         ai.settings = ScriptableObject.CreateInstance<AIBehaviourSettings>();
         ai.settings.targetPreference = targetPreference;
         ai.settings.satisfactionGain = 250;
         ai.walkAnimator = shopper.AddComponent<Animator>();
-        shopper.AddComponent<SpriteRenderer>();
-        return Frames.Prefab(shopper);
+        return shopper;
     }
 }

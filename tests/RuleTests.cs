@@ -145,8 +145,10 @@ public class RuleTests : GameTest
         Assert.Equal(1.08f * 0.95f, evaluator.Evaluate(character, scores), 4);
     }
 
-    [Fact]
-    public void ShopperEnergyAccumulatesBySpeedAndASatisfiedShopperLeaves()
+    /// <summary>
+    /// One shopper, come in at the entrance the player leaves free.
+    /// </summary>
+    private static ShopperAI OpenShopWithOneShopper()
     {
         OpenShop(0);
         Frames.Step();
@@ -155,7 +157,13 @@ public class RuleTests : GameTest
         {
             wrangler.SpawnAi(true);
         }
-        ShopperAI shopper = wrangler.activeAis[0];
+        return wrangler.activeAis[0];
+    }
+
+    [Fact]
+    public void ShopperEnergyAccumulatesBySpeedAndASatisfiedShopperLeaves()
+    {
+        ShopperAI shopper = OpenShopWithOneShopper();
         shopper.settings.speed = 2;
 
         int[] energy = new int[5];
@@ -176,14 +184,8 @@ public class RuleTests : GameTest
     [Fact]
     public void ShopperWithPreferenceZeroInspectsTheNearestItem()
     {
-        GameManager gameManager = OpenShop(0);
-        Frames.Step();
-        AIWrangler wrangler = Find<AIWrangler>();
-        while (wrangler.activeAis.Count == 0)
-        {
-            wrangler.SpawnAi(true);
-        }
-        ShopperAI shopper = wrangler.activeAis[0];
+        ShopperAI shopper = OpenShopWithOneShopper();
+        GameManager gameManager = Find<GameManager>();
         shopper.settings.targetPreference = 0;
         Assert.Equal(new Vector2Int(5, 0), shopper.position);
 

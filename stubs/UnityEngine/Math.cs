@@ -73,11 +73,6 @@ namespace UnityEngine
         {
             return HashCode.Combine(x, y);
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ")";
-        }
     }
 
     public struct Vector3
