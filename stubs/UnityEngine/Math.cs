@@ -110,36 +110,15 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x;
-        public float y;
-        public float width;
         public float height;
-
-        public Rect(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
-        }
     }
 
+    /// <summary>
+    /// Carries nothing: Debug.DrawLine, its only reader, draws nothing.
+    /// </summary>
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
-        public float a;
-
-        public Color(float r, float g, float b, float a)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
-
-        public static Color black => new Color(0, 0, 0, 1);
+        public static Color black => new Color();
     }
 
     public static class Mathf
