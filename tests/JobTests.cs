@@ -72,7 +72,7 @@ public class JobTests : GameTest
         Frames.Step();
 
         CharacterModel customer = GlobalContainer.INSTANCE.Character;
-        Assert.Contains(customer.name, new[] { "Grandma Rose", "Student Sam" });
+        Assert.Equal("Grandma Rose", customer.name);
         Transform shown = Find<CharacterList>().transform.GetChild(0);
         Assert.Equal(customer.name, shown.name);
         Assert.Same(customer.sprite, shown.GetComponent<SpriteRenderer>().sprite);

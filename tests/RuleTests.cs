@@ -105,7 +105,7 @@ public class RuleTests : GameTest
         Assert.Throws<Exception>(() => ItemModel.FromCSVLine("Telly,TV,0,0,0,0,5,Items/Monstera,30,1,Common,1"));
         Assert.Throws<Exception>(() => ItemModel.FromCSVLine("Telly,TVs,0,0,0,0,5,Items/Monstera,30,1,Legendary,1"));
 
-        CharacterModel character = CharacterModel.fromCSVLine("Sam,21,Student,Gaming,Fun,6,4,2,3,8,Flat Screen TV;Monstera,400,Characters/Student Sam");
+        CharacterModel character = CharacterModel.fromCSVLine("Sam,21,Student,Gaming,Fun,6,4,2,3,8,Flat Screen TV;Monstera,400,Characters/Grandma Rose");
         Assert.Equal("Sam", character.name);
         Assert.Equal(new[] { 6, 4, 2, 3, 8, 400 },
             new[] { character.utility, character.coziness, character.luxury, character.storageCapacity, character.hiTech, character.budget });
