@@ -40,7 +40,7 @@ public class PathExecutor
 
             DebugDraw();
 
-            if (pathIndex >= path.Length)
+            if (pathIndex >= path.Length - 1)
             {
                 return StepResult.GOAL_REACHED;
             }
