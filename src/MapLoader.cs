@@ -8,7 +8,10 @@ public class MapLoader
     /// </summary>
     public static char[,] LoadFloorPlan(string path)
     {
-        return LoadFloorPlan(new StreamReader(path));
+        using (StreamReader reader = new StreamReader(path))
+        {
+            return LoadFloorPlan(reader);
+        }
     }
     private static char[,] LoadFloorPlan(StreamReader reader)
     {
