@@ -181,20 +181,33 @@ public class RuleTests : GameTest
         Assert.Equal(ShopperAI.State.LEAVING, shopper.currentState);
     }
 
-    [Fact]
-    public void ShopperWithPreferenceZeroInspectsTheNearestItem()
+    /// <summary>
+    /// The item that a shopper with that preference, come in at (5, 0), inspects first.
+    /// </summary>
+    private static Item FirstInspected(float targetPreference)
     {
         ShopperAI shopper = OpenShopWithOneShopper();
-        GameManager gameManager = Find<GameManager>();
-        shopper.settings.targetPreference = 0;
+        Item[] items = Find<GameManager>().GetItems();
+        shopper.settings.targetPreference = targetPreference;
         Assert.Equal(new Vector2Int(5, 0), shopper.position);
 
-        for (int frame = 0; frame < 500 && !gameManager.GetItems().Any(item => item.locked); frame++)
+        for (int frame = 0; frame < 1000 && !items.Any(item => item.locked); frame++)
         {
             Frames.Step();
         }
+        return items.Single(item => item.locked);
+    }
 
-        Assert.Equal(new Vector2Int(3, 3), gameManager.GetItems().Single(item => item.locked).position);
+    [Fact]
+    public void ShopperPreferenceGradesTheItemsByDistance()
+    {
+        Assert.Equal(new Vector2Int(3, 3), FirstInspected(0).position);
+
+        // At 0.75 the pick comes from the farthest quarter (indexes 13 to 17 of 18), not the
+        // farthest item alone.
+        Item far = FirstInspected(0.75f);
+        float Distance(Item item) => Vector2Int.Distance(new Vector2Int(5, 0), item.position);
+        Assert.InRange(Find<GameManager>().GetItems().Count(item => Distance(item) > Distance(far)), 1, 4);
     }
 
     [Fact]
