@@ -45,7 +45,7 @@ public class GTimer : MonoBehaviour
         tmin.text = Mathf.FloorToInt(remainingTime / 60).ToString("00");
         tsec.text = Mathf.FloorToInt(remainingTime % 60).ToString("00");
         // Fractional part of the seconds in thousandths, e.g. 75.4321 s shows 01:15:432.
-        tmsec.text = Mathf.FloorToInt(Mathf.FloorToInt((remainingTime - Mathf.FloorToInt(remainingTime)) * 1000)).ToString("000");
+        tmsec.text = Mathf.FloorToInt((remainingTime - Mathf.FloorToInt(remainingTime)) * 1000).ToString("000");
     }
 
     public void SetTimer(float seconds)
